@@ -484,8 +484,17 @@ namespace numberblock
         /// </summary>
         void stack_puzzle()
         {
-            // undo_box holds 1000 rows. Nothing here bounds undo_cnt, so about 999 distinct moves
-            // fill it.
+            // undo_box and undo_col double their rows when full, so a long session never runs
+            // past them.
+            if (undo_cnt + 1 == undo_box.GetLength(0))
+            {
+                int[,] box = new int[undo_box.GetLength(0) * 2, undo_box.GetLength(1)];
+                Brush[,] col = new Brush[undo_col.GetLength(0) * 2, undo_col.GetLength(1)];
+                Array.Copy(undo_box, box, undo_box.Length);
+                Array.Copy(undo_col, col, undo_col.Length);
+                undo_box = box;
+                undo_col = col;
+            }
             undo_cnt++;
             for (k = 0; k < size; k++)
             {
