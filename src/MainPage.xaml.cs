@@ -410,6 +410,7 @@ namespace numberblock
             sr = new StreamReader(sri.Stream);
             for (i = 0; i < 202; i++)
                 idata[i] = sr.ReadLine();
+            sr.Close();
         }
         /// <summary>
         /// kflag is cleared around each shortcut so that a shortcut is not re-entered while its
