@@ -481,7 +481,7 @@ namespace numberblock
         /// Pushes a snapshot of digits (0 = empty) and text brushes onto the undo stack, starting
         /// at slot 1. Slot 0 is never written. A snapshot identical to the previous one is dropped,
         /// so repeated refreshes do not create empty undo steps. Setting redo_cnt = undo_cnt
-        /// discards any redo history.
+        /// discards any redo history, so Redo is disabled.
         /// </summary>
         void stack_puzzle()
         {
@@ -521,6 +521,8 @@ namespace numberblock
                     undo_cnt--;
             }
             redo_cnt = undo_cnt;
+            redoitem.IsEnabled = false;
+            redoitem.Background = new SolidColorBrush(FromName(0xffbdb76b));
             if (undo_cnt > 1)
                 undoitem.IsEnabled = true;
             refreshing_line();
