@@ -51,11 +51,10 @@ namespace numberblock
         TimeSpan curtime;
         public MainPage()
         {
-            InitializeComponent(); ;
+            InitializeComponent();
             rnd = new Random();
             cind = new List<int>();
             tmp_but = new Button();
-            img = new ImageBrush();
             max_width = 14;
             max_height = 14;
             max_line = 400;
@@ -142,9 +141,8 @@ namespace numberblock
         void Window1_Click(object sender, RoutedEventArgs e)
         {
             playsound();
-            numsel.HorizontalOffset = (double)(((Button)(sender as Button)).GetValue(Canvas.LeftProperty)) + 20;
-            numsel.VerticalOffset = (double)(((Button)(sender as Button)).GetValue(Canvas.TopProperty)) + 25 - (numcnt * 32) / 2;
-            tmp_but = new Button();
+            numsel.HorizontalOffset = (double)(sender as Button).GetValue(Canvas.LeftProperty) + 20;
+            numsel.VerticalOffset = (double)(sender as Button).GetValue(Canvas.TopProperty) + 25 - (numcnt * 32) / 2;
             tmp_but = (sender as Button);
             tmp_but.Foreground = new SolidColorBrush(Colors.Black);
             // Cell buttons are named "but" + index, so the index is recovered from the name after
@@ -189,7 +187,7 @@ namespace numberblock
             numsel.IsOpen = false;
             // Picker rectangles are named "num" + digit; the same three-character prefix is
             // stripped to get the digit placed in the cell.
-            tmp_but.Content = ((sender as Rectangle).Name.Substring(3)).ToString();
+            tmp_but.Content = (sender as Rectangle).Name.Substring(3);
             bind = Convert.ToInt32(tmp_but.Name.Substring(3));
             stack_puzzle();
             check_win();
@@ -198,13 +196,13 @@ namespace numberblock
         void number_MouseEnter(object sender, MouseEventArgs e)
         {
             img = new ImageBrush();
-            img.ImageSource = new BitmapImage(new Uri("images/" + ((sender as Rectangle).Name.Substring(3)).ToString() + "o.png", UriKind.Relative));
+            img.ImageSource = new BitmapImage(new Uri("images/" + (sender as Rectangle).Name.Substring(3) + "o.png", UriKind.Relative));
             (sender as Rectangle).Fill = img;
         }
         void number_MouseLeave(object sender, MouseEventArgs e)
         {
             img = new ImageBrush();
-            img.ImageSource = new BitmapImage(new Uri("images/" + ((sender as Rectangle).Name.Substring(3)).ToString() + ".png",UriKind.Relative));
+            img.ImageSource = new BitmapImage(new Uri("images/" + (sender as Rectangle).Name.Substring(3) + ".png",UriKind.Relative));
             (sender as Rectangle).Fill = img;
         }
         /// <summary>
