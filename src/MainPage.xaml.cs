@@ -125,7 +125,7 @@ namespace numberblock
             height = 9;
             intialize_design(true);
             fetch_puzzle();
-            curtime = new TimeSpan(0, 0, 0);
+            curtime = TimeSpan.Zero;
             clk = new DispatcherTimer();
             clk.Interval = TimeSpan.FromSeconds(1);
             clk.Tick += new EventHandler(clk_Tick);
@@ -348,7 +348,7 @@ namespace numberblock
             // cannot go back into the previous game.
             intialise_undo_redo();
             stack_puzzle();
-            curtime = new TimeSpan(0, 0, 0);
+            curtime = TimeSpan.Zero;
             gtimer.Text = String.Format("{0:00}:{1:00}:{2:00}", curtime.Hours, curtime.Minutes, curtime.Seconds);
             clk.Start();
         }
@@ -472,8 +472,8 @@ namespace numberblock
             redo_cnt = 0;
             undoitem.IsEnabled = false;
             redoitem.IsEnabled = false;
-            undoitem.Background = new SolidColorBrush(FromName(0xffbdb76b));
-            redoitem.Background = new SolidColorBrush(FromName(0xffbdb76b));
+            undoitem.Background = new SolidColorBrush(Colors.DarkKhaki);
+            redoitem.Background = new SolidColorBrush(Colors.DarkKhaki);
         }
         /// <summary>
         /// Pushes a snapshot of digits (0 = empty) and text brushes onto the undo stack, starting
@@ -520,7 +520,7 @@ namespace numberblock
             }
             redo_cnt = undo_cnt;
             redoitem.IsEnabled = false;
-            redoitem.Background = new SolidColorBrush(FromName(0xffbdb76b));
+            redoitem.Background = new SolidColorBrush(Colors.DarkKhaki);
             if (undo_cnt > 1)
                 undoitem.IsEnabled = true;
             refreshing_line();
@@ -546,14 +546,14 @@ namespace numberblock
             else
             {
                 undoitem.IsEnabled = false;
-                undoitem.Background = new SolidColorBrush(FromName(0xffbdb76b));
+                undoitem.Background = new SolidColorBrush(Colors.DarkKhaki);
             }
             if (undo_cnt < redo_cnt)
                 redoitem.IsEnabled = true;
             else
             {
                 redoitem.IsEnabled = false;
-                redoitem.Background = new SolidColorBrush(FromName(0xffbdb76b));
+                redoitem.Background = new SolidColorBrush(Colors.DarkKhaki);
             }
         }
         /// <summary>
@@ -782,18 +782,9 @@ namespace numberblock
         {
             (sender as Button).Background = new SolidColorBrush(Colors.Gray);
         }
-        /// <summary>
-        /// Unpacks an ARGB value, alpha in the high byte. Example: 0xffbdb76b gives A=255, R=0xbd,
-        /// G=0xb7, B=0x6b.
-        /// </summary>
-        public System.Windows.Media.Color FromName(uint value)
-        {
-            return Color.FromArgb((byte)(value >> 24),
-                   (byte)(value >> 16), (byte)(value >> 8), (byte)value);
-        }
         void Button_MouseLeave(object sender, MouseEventArgs e)
         {
-            (sender as Button).Background = new SolidColorBrush(FromName(0xffbdb76b));
+            (sender as Button).Background = new SolidColorBrush(Colors.DarkKhaki);
         }
         /// <summary>
         /// Fills every cell with the solution in black and pushes it as an undo step, so the player
@@ -865,7 +856,7 @@ namespace numberblock
         /// </summary>
         private void playsound()
         {
-            mmove.Position = System.TimeSpan.FromTicks(0);
+            mmove.Position = TimeSpan.Zero;
             mmove.Play();
         }
 
