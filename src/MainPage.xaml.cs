@@ -85,9 +85,9 @@ namespace numberblock
                         but[cnt].FontWeight = FontWeights.Bold;
                         LayoutRoot.Children.Add(but[cnt]);
                         but[cnt].Name = "but" + cnt;
-                        but[cnt].MouseEnter += new MouseEventHandler(Window1_MouseEnter);
-                        but[cnt].MouseLeave += new MouseEventHandler(Window1_MouseLeave);
-                        but[cnt].Click += new RoutedEventHandler(Window1_Click);
+                        but[cnt].MouseEnter += new MouseEventHandler(cell_MouseEnter);
+                        but[cnt].MouseLeave += new MouseEventHandler(cell_MouseLeave);
+                        but[cnt].Click += new RoutedEventHandler(cell_Click);
                         but[cnt].Background = new SolidColorBrush(Colors.White);
                         but[cnt].Cursor = Cursors.Hand;
                         bline[cnt] = new List<int>();
@@ -119,7 +119,7 @@ namespace numberblock
                 nstack.Children.Add(rect[i]);
                  rect[i].Cursor = Cursors.Hand;
             }
-            KeyDown += new KeyEventHandler(Window1_KeyDown);
+            KeyDown += new KeyEventHandler(MainPage_KeyDown);
             kflag = true;
             width = 9;
             height = 9;
@@ -138,7 +138,7 @@ namespace numberblock
         /// numcnt images of 32 pixels. Clicking a filled cell empties it first and records that as
         /// an undo step.
         /// </summary>
-        void Window1_Click(object sender, RoutedEventArgs e)
+        void cell_Click(object sender, RoutedEventArgs e)
         {
             playsound();
             numsel.HorizontalOffset = (double)(sender as Button).GetValue(Canvas.LeftProperty) + 20;
@@ -155,11 +155,11 @@ namespace numberblock
             }
             numsel.IsOpen = true;
         }
-        void Window1_MouseLeave(object sender, MouseEventArgs e)
+        void cell_MouseLeave(object sender, MouseEventArgs e)
         {
             (sender as Button).Background = new SolidColorBrush(Colors.White);
         }
-        void Window1_MouseEnter(object sender, MouseEventArgs e)
+        void cell_MouseEnter(object sender, MouseEventArgs e)
         {
             numsel.IsOpen = false;
             (sender as Button).Background = new SolidColorBrush(Colors.LightGray);
@@ -414,7 +414,7 @@ namespace numberblock
         /// kflag is cleared around each shortcut so that a shortcut is not re-entered while its
         /// action is running.
         /// </summary>
-        void Window1_KeyDown(object sender, KeyEventArgs e)
+        void MainPage_KeyDown(object sender, KeyEventArgs e)
         {
             if (Keyboard.Modifiers == ModifierKeys.Control)
             {
